@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+{
+    public static T Instance
+    {
+        get { return _instance; }
+    }
+
+    private static T _instance;
+    [SerializeField]
+    private bool _dontDestroyOnLoad = true;
+
+    /// <summary>
+    /// The first Awake claims Instance. With _dontDestroyOnLoad set, the object survives scene
+    /// loads.
+    /// </summary>
+    protected virtual void Awake()
+    {
+        if (_instance == null)
+        {
+            _instance = this as T;
+        }
+        else if (_instance != (this as T))
+        {
+            Destroy(_instance.gameObject);
+        }
+
+        if (_dontDestroyOnLoad)
+        {
+            DontDestroyOnLoad(gameObject);
+        }
+    }
+
+    /// <summary>
+    /// Destroying any instance nulls the shared reference until another Awake assigns it.
+    /// </summary>
+    protected virtual void OnDestroy()
+    {
+        _instance = null;
+    }
+}
