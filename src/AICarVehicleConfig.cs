@@ -7,6 +7,10 @@ public partial class AICarVehicleConfig : object
 
     public List<Transform> WheelTransforms;
 
+    public List<Vector3> FrontWheelsInitalRotations;
+
+    public List<Vector3> RearWheelsInitialRotations;
+
     public List<WheelCollider> FrontWheels;
 
     public List<WheelCollider> RearWheels;

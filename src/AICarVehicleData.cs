@@ -13,6 +13,8 @@ public partial class AICarVehicleData : object
 
     public bool HasPathGenerated;
 
+    public List<Vector3> GeneratedPath;
+
     public AICarVehicleData()
     {
         this.GeneratedPath = new List<Vector3>();

@@ -12,6 +12,7 @@ public partial class CarDashboardController : MonoBehaviour
     bool _isFuelEmpty;
     bool _fuelConsumptionStopped;
 
+    Vector3 _lastCapturedPosition;
     float _totalDistance;
     int _odometerResultsCount;
     int _countToSaveDistance = 10;

@@ -57,6 +57,20 @@ public static class GameUtils
         if (handler != null) handler();
     }
 
+    /// <summary>
+    /// Shuffles the list in place (Fisher-Yates), drawing from UnityEngine.Random.
+    /// </summary>
+    public static void Shuffle<T>(this List<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = UnityEngine.Random.Range(0, i + 1);
+            T item = list[i];
+            list[i] = list[j];
+            list[j] = item;
+        }
+    }
+
     public static IEnumerable<T> GetEnumValues<T>()
     {
         return Enum.GetValues(typeof(T)).Cast<T>();

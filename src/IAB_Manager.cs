@@ -56,6 +56,20 @@ public class Pack
     }
 }
 
+[System.Serializable]
+public class IABStoreConfig
+{
+	public IAB_Manager.IABStores store;
+	public string publicKey;
+}
+
+[System.Serializable]
+public class IABItemStoreInfo
+{
+	public IAB_Manager.IABStores store;
+	public string sku;
+}
+
 public class IAB_Manager : MonoBehaviour
 {
     public enum ConsumeTypes

@@ -32,7 +32,7 @@ public class PopulationController : MonoBehaviour
     
 	private void Start()
 	{
-        if(Singleton<Game>.Instance.PlayerData.GraphicsQuality == Enums.GraphicsQuality.Low)
+        if(Singleton<Game>.Instance.PlayerData.GraphicsQuality == GraphicsQuality.LOW)
         {
             _isDiabledBecauseOfQuality = true;
             return;

@@ -3,27 +3,14 @@ using UnityEngine.UI;
 using TMPro;
 using UnityEngine.Events;
 
-public class PopupView : MonoBehaviour
+public partial class PopupView : MonoBehaviour
 {
     [SerializeField] private TextMeshProUGUI _text;
-    [SerializeField] private TextMeshProUGUI _buttonText;
-    [SerializeField] private Button _button;
-
-
-    public void Show()
-    {
-        gameObject.SetActive(true);
-    }
-
-    public void Hide()
-    {
-        gameObject.SetActive(false);
-    }
 
     public void SetTexts(string text, string buttonText = "Ok")
     {
         _text.text = text;
-        _buttonText.text = buttonText;
+        _firstButtonText.text = buttonText;
     }
 
     /// <summary>
@@ -32,6 +19,6 @@ public class PopupView : MonoBehaviour
     /// </summary>
     public void SetClickListener(UnityAction action = null)
     {
-        _button.onClick.AddListener(action);
+        _firstButton.onClick.AddListener(action);
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine.Events;
 /// Base popup with one button; DialogPopupView adds a second. Show and Hide toggle the whole
 /// GameObject.
 /// </summary>
-public class PopupView : MonoBehaviour
+public partial class PopupView : MonoBehaviour
 {
     [SerializeField]
     private Button _firstButton;

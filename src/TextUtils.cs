@@ -65,7 +65,7 @@ public class TextUtils
         return string.Format("${0:n}", value);
     }
 
-    public static string TruncateDecimal(float value, int precision)
+    public static string TruncateDecimal(float value, int precision = 1)
     {
         return string.Format("{0:#0.0}", value);
     }

@@ -1,0 +1,52 @@
+// Stand-in for UnityEngine.Events (Unity's UnityEvent/UnityAction): listeners wired by the scene (persistent) and added by code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase
+    {
+        private List<Delegate> _persistent = new List<Delegate>(), _runtime = new List<Delegate>();
+
+        // Host hook: a listener the scene wires; RemoveAllListeners keeps it.
+        public void AddPersistentListener(UnityAction call) { _persistent.Add(call); }
+        protected void AddPersistent(Delegate call) { _persistent.Add(call); }
+        protected void Add(Delegate call) { _runtime.Add(call); }
+        protected void Remove(Delegate call) { _runtime.RemoveAll(c => c == call); }
+        public void RemoveAllListeners() { _runtime.Clear(); }
+
+        // Persistent calls first, then runtime ones; a snapshot, so listeners may change the lists while running.
+        protected Delegate[] Calls()
+        {
+            List<Delegate> calls = new List<Delegate>(_persistent);
+            calls.AddRange(_runtime);
+            return calls.ToArray();
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { Add(call); }
+        public void RemoveListener(UnityAction call) { Remove(call); }
+        public void Invoke() { foreach (Delegate d in Calls()) (d as UnityAction)?.Invoke(); }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) { Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
+        public void AddPersistentListener(UnityAction<T0> call) { AddPersistent(call); }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate d in Calls())
+            {
+                if (d is UnityAction<T0> a) a(arg0);
+                else (d as UnityAction)?.Invoke();
+            }
+        }
+    }
+}
