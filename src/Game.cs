@@ -227,7 +227,7 @@ public class Game : Singleton<Game>
 		SetShaders();
 		SetSoundsState();
 
-		GoogleAnalytics.Instance.LogEvent("Player", "Player data at launch", "Money :" + this.PlayerData.Money + "Cars : " + string.Join(", ", this.PlayerData.UnnlockedCars.ToArray()) + "Max speed : " + this.PlayerData.MaxSpeed + "Total distance : " + this.PlayerData.MaxSpeed + "Missions completed : " + this.PlayerData.MissionsCompleted, 0);
+		GoogleAnalytics.Instance.LogEvent("Player", "Player data at launch", "Money :" + this.PlayerData.Money + "Cars : " + string.Join(", ", this.PlayerData.UnnlockedCars.ToArray()) + "Max speed : " + this.PlayerData.MaxSpeed + "Total distance : " + this.PlayerData.TotalDistance + "Missions completed : " + this.PlayerData.MissionsCompleted, 0);
 	}
 	#endregion
 }

@@ -419,9 +419,8 @@ public class GameController : Singleton<GameController> {
         _miniMapController.Show();
         _playerController.TurnOffSiren();
         _carDashboardController.UseFuelConsumption();
-        // Traffic is rebuilt only after escort missions, and only if the mission controller still
-        // reports being in a mission when this runs.
-        if (_isInMission && _currentMission != null && _currentMission.IsEscort)
+        // Traffic is rebuilt only after escort missions, which despawned it.
+        if (_currentMission != null && _currentMission.IsEscort)
         {
             _trafficController.SetupTraffic();
         }

@@ -32,6 +32,7 @@ public class MissionController : MonoBehaviour
 	private int _alertWaitingSeconds = 20;
     private int _nearTargetDistance = 70;
 	private int _currentMissionIndex;
+	private int _durationBonus;
 	private int _missionsCount = 4;
 	/// <summary>
 	/// Index lists into _missions; CreateMissionsToDo interleaves one entry of the second list into
@@ -103,9 +104,9 @@ public class MissionController : MonoBehaviour
         if (_currentMission.IsArrest)
         {
             Singleton<GameController>.Instance.AiController.AddRobberAiCarToSceneRelativeToPlayer();
-            // Arrest offers wait until the robber car reaches the player; the handler is added on
-            // every arrest offer and never removed here.
-            Singleton<GameController>.Instance.AiController.OnRobberReachedPlayer += AlertMissionWithCounter;
+            // Arrest offers wait until the robber car reaches the player; the handler is assigned,
+            // so one robber raises one alert.
+            Singleton<GameController>.Instance.AiController.OnRobberReachedPlayer = AlertMissionWithCounter;
         }
         else
         {
@@ -300,8 +301,8 @@ public class MissionController : MonoBehaviour
         int delta = (int)diff / 25;
         int remainder = 10 - delta % 10;
         delta += remainder;
-        // This adds to the mission's stored duration, so the bonus depends on Clear in
-        // FinishMission resetting it.
+        // This adds to the mission's stored duration; FinishMission takes it back.
+        _durationBonus = delta;
         _currentMission.durationInSeconds += delta;
     }
     
@@ -313,6 +314,7 @@ public class MissionController : MonoBehaviour
         int delta = (int)diff / 25;
         int remainder = 10 - delta % 10;
         delta += remainder;
+        _durationBonus = delta;
         _currentMission.durationInSeconds += delta;
     }
     
@@ -437,6 +439,8 @@ public class MissionController : MonoBehaviour
 		_collisionTotalSecond = 0;
 		_missionDashboardView.Hide();
 		_currentMission.Clear();
+		_currentMission.durationInSeconds -= _durationBonus;
+		_durationBonus = 0;
 		_isInMission = false;
 		// The interstitial is shown only after a win, and the flag is cleared so it shows once.
 		if (_isMissionWin) { AdMob_Manager.Instance.ShowInterstitial(true); _isMissionWin = false; }

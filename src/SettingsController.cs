@@ -39,8 +39,8 @@ public class SettingsController : MonoBehaviour
 			return;
 		}
 		
-		Singleton<Game>.Instance.SetQuality();
 		Singleton<Game>.Instance.PlayerData.GraphicsQuality = (GraphicsQuality)quality;
+		Singleton<Game>.Instance.SetQuality();
 
 		Singleton<Game>.Instance.SetShaders();
 

@@ -8,6 +8,7 @@ public class TrafficController : Singleton<TrafficController>
 {
 	[SerializeField] Transform _playerTransform;
 	[SerializeField] int _totalAiVehiclesCount = 150;
+	int _vehiclesCount;
 	public Transform PlayerTransform
 	{
 		get { return _playerTransform; }
@@ -18,15 +19,16 @@ public class TrafficController : Singleton<TrafficController>
 	{
 		TrafficLaneManager.Instance.SetActiveMap(0);
 
+		_vehiclesCount = _totalAiVehiclesCount;
 		if(Singleton<Game>.Instance.PlayerData.GraphicsQuality == GraphicsQuality.MEDIUM)
 		{
-			// The serialized field itself is divided with integer division: 150 becomes 75 on
-			// MEDIUM and 50 on LOW, and a second call divides again.
-			_totalAiVehiclesCount /= 2;
+			// Integer division of the serialized count, once per call: 150 becomes 75 on MEDIUM
+			// and 50 on LOW.
+			_vehiclesCount /= 2;
 		}
 		else if(Singleton<Game>.Instance.PlayerData.GraphicsQuality == GraphicsQuality.LOW)
 		{
-			_totalAiVehiclesCount /= 3;
+			_vehiclesCount /= 3;
 		}
 
 		// With no player transform nothing is monitored and no traffic spawns, though the count
@@ -44,7 +46,7 @@ public class TrafficController : Singleton<TrafficController>
 	IEnumerator SpawnTrafficVehicles()
 	{
 		int SpawnAttempts = 0;
-		while(TrafficLaneManager.Instance.TotalAIVehicles <  _totalAiVehiclesCount)
+		while(TrafficLaneManager.Instance.TotalAIVehicles <  _vehiclesCount)
 		{
 			TrafficLaneManager.Instance.SpawnRandomTrafficVehicle(-1, -1);
 
