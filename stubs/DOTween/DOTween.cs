@@ -55,7 +55,7 @@ namespace DG.Tweening
             {
                 // As DOTween's safe mode: an error inside a tween kills it and is logged.
                 DOTween.Active.Remove(this);
-                UnityEngine.Debug.LogWarning("DOTween: an error inside a tween was taken care of: " + e);
+                UnityEngine.Debug.LogException(e);
             }
         }
     }

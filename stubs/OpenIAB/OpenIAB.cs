@@ -3,6 +3,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+// Only the tests may make a purchase succeed: no start, setting or command of the player reaches it.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace OnePF
 {
     public static class OpenIAB_Android
@@ -67,7 +70,7 @@ namespace OnePF
         static OpenIAB() { Engine.Resetting += () => { SkuMap.Clear(); _succeedNext = false; OpenIABEventManager.Clear(); }; }
 
         // For tests only: the next purchaseProduct/purchaseSubscription succeeds (state 0, its own payload), then unpaid again.
-        public static void SucceedNextPurchase() { _succeedNext = true; }
+        internal static void SucceedNextPurchase() { _succeedNext = true; }
 
         public static void mapSku(string sku, string storeName, string storeSku) { SkuMap[storeName + "/" + sku] = storeSku; }
         public static void init(Options options) { OpenIABEventManager.BillingNotSupported(NoStore); }

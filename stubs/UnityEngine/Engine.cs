@@ -100,6 +100,9 @@ namespace UnityEngine
 			return list;
 		}
 
+		// Every live component of a kind, for the host to look up what is on screen.
+		public static IEnumerable<T> LiveObjects<T>() { return Live().OfType<T>(); }
+
 		internal static IEnumerable<Object> Live()
 		{
 			foreach (var go in objects.ToList())

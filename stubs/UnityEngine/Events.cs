@@ -7,12 +7,27 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
+    // Serializable, so that Instantiate gives each clone its own lists.
+    [Serializable]
     public abstract class UnityEventBase
     {
-        private List<Delegate> _persistent = new List<Delegate>(), _runtime = new List<Delegate>();
+        private interface IBound { void Run(); }
 
-        // Host hook: a listener the scene wires; RemoveAllListeners keeps it.
+        // A scene-wired call on an object; Instantiate points the target at the clone.
+        [Serializable]
+        private class Bound<T> : IBound where T : Object
+        {
+            public T target;
+            public UnityAction<T> call;
+            public void Run() { call(target); }
+        }
+
+        private List<object> _persistent = new List<object>();
+        private List<Delegate> _runtime = new List<Delegate>();
+
+        // Host hooks: listeners the scene wires; RemoveAllListeners keeps them.
         public void AddPersistentListener(UnityAction call) { _persistent.Add(call); }
+        public void AddPersistentListener<T>(T target, UnityAction<T> call) where T : Object { _persistent.Add(new Bound<T> { target = target, call = call }); }
         protected void AddPersistent(Delegate call) { _persistent.Add(call); }
         protected void Add(Delegate call) { _runtime.Add(call); }
         protected void Remove(Delegate call) { _runtime.RemoveAll(c => c == call); }
@@ -21,12 +36,14 @@ namespace UnityEngine.Events
         // Persistent calls first, then runtime ones; a snapshot, so listeners may change the lists while running.
         protected Delegate[] Calls()
         {
-            List<Delegate> calls = new List<Delegate>(_persistent);
+            List<Delegate> calls = new List<Delegate>();
+            foreach (object p in _persistent) calls.Add(p as Delegate ?? (UnityAction)((IBound)p).Run);
             calls.AddRange(_runtime);
             return calls.ToArray();
         }
     }
 
+    [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
@@ -34,6 +51,7 @@ namespace UnityEngine.Events
         public void Invoke() { foreach (Delegate d in Calls()) (d as UnityAction)?.Invoke(); }
     }
 
+    [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }

@@ -6,7 +6,8 @@ namespace UnityEngine.UI
     public abstract class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        // As Unity requires: a graphic's object has a RectTransform (given here on first use if the host didn't).
+        public RectTransform rectTransform { get { return transform as RectTransform ?? gameObject.AddComponent<RectTransform>(); } }
     }
 
     public class Image : Graphic
