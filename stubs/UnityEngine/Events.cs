@@ -41,6 +41,13 @@ namespace UnityEngine.Events
             calls.AddRange(_runtime);
             return calls.ToArray();
         }
+
+        // As in Unity, a listener that throws is logged and the others still run.
+        protected static void Run(Action call)
+        {
+            try { call(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
     }
 
     [Serializable]
@@ -48,7 +55,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { Add(call); }
         public void RemoveListener(UnityAction call) { Remove(call); }
-        public void Invoke() { foreach (Delegate d in Calls()) (d as UnityAction)?.Invoke(); }
+        public void Invoke() { foreach (Delegate d in Calls()) if (d is UnityAction a) Run(() => a()); }
     }
 
     [Serializable]
@@ -62,8 +69,8 @@ namespace UnityEngine.Events
         {
             foreach (Delegate d in Calls())
             {
-                if (d is UnityAction<T0> a) a(arg0);
-                else (d as UnityAction)?.Invoke();
+                if (d is UnityAction<T0> a) Run(() => a(arg0));
+                else if (d is UnityAction b) Run(() => b());
             }
         }
     }
