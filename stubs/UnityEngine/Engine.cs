@@ -402,7 +402,7 @@ namespace UnityEngine
 				foreach (var item in list) copy.Add(MapValue(item, map));
 				return copy;
 			}
-			if (!v.GetType().IsSerializable) return v;
+			if (!Attribute.IsDefined(v.GetType(), typeof(SerializableAttribute))) return v;
 			var clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
 			Remap(clone, clone.GetType(), map);
 			return clone;
