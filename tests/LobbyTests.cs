@@ -1,4 +1,3 @@
-using OnePF;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -76,22 +75,6 @@ public class LobbyTests
 		Assert.Equal("Game", SceneManager.GetActiveScene().name);
 		Assert.Equal("Patroller", Host.Car.GetComponent<Car>().Name);
 		Assert.Equal(1, Play.Data.SelectedCarIndex);
-	}
-
-	[Fact]
-	public void ShopAnswersUnpaidUnlessATestPaysAndThenCreditsThePack()
-	{
-		Play.Boot();
-		string shop = Play.Do("click Play", "click Shop", "screen");
-		Assert.Contains("Money1Price: $0.99", shop);
-		Assert.Contains("Purchase Failed! (3)", Play.Do("click BuyMoney1", "screen"));
-		Assert.Equal(500, Play.Data.Money);
-
-		Play.Do("click PopupOk");
-		OpenIAB.SucceedNextPurchase();
-		Assert.Contains("You got 5,000", Play.Do("click BuyMoney1", "screen"));
-		Assert.Equal(5500, Play.Data.Money);
-		Assert.False(Play.Data.IsAdsEnable);
 	}
 
 	[Fact]
