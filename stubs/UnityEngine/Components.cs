@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity;
 		public float mass = 1f;
-		public bool isKinematic;
 	}
 
 	// A sphere of `radius` around the object's position is enough for the game's contacts.

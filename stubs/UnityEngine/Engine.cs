@@ -54,9 +54,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			frame++;
-			Time.frameCount = frame;
 			Time.unscaledDeltaTime = FrameTime;
-			Time.unscaledTime += FrameTime;
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Input.NextFrame();
@@ -80,7 +78,7 @@ namespace UnityEngine
 			foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
 			objects.Clear(); routines.Clear(); destroyQueue.Clear(); pending.Clear(); touching.Clear(); Exceptions.Clear();
 			building = 0; frame = 0;
-			Time.time = Time.unscaledTime = 0; Time.timeScale = 1;
+			Time.time = 0; Time.timeScale = 1;
 			foreach (var type in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name == "Assembly-CSharp").SelectMany(a => a.GetTypes()))
 			{
 				if (type.ContainsGenericParameters) continue;
@@ -247,7 +245,8 @@ namespace UnityEngine
 		static bool Ready(Coroutine c)
 		{
 			object w = c.waitingOn;
-			if (w is WaitForSeconds || w is WaitForSecondsRealtime) return (w is WaitForSeconds ? Time.time : Time.unscaledTime) >= c.resumeAt;
+			if (w is WaitForSeconds) return Time.time >= c.resumeAt;
+
 			var child = w as Coroutine;
 			if (child != null) return child.done;
 			var op = w as AsyncOperation;
@@ -275,9 +274,7 @@ namespace UnityEngine
 				if (nested != null) { c.stack.Push(nested); continue; }
 				c.waitingOn = y;
 				var ws = y as WaitForSeconds;
-				var wr = y as WaitForSecondsRealtime;
 				if (ws != null) c.resumeAt = Time.time + ws.seconds;
-				if (wr != null) c.resumeAt = Time.unscaledTime + wr.seconds;
 				c.resumeFrame = y is WaitForEndOfFrame ? frame : frame + 1;
 				return;
 			}
@@ -290,7 +287,7 @@ namespace UnityEngine
 			foreach (var go in live)
 			{
 				var rb = go.GetComponent<Rigidbody>();
-				if (rb != null && !rb.isKinematic) go.transform.position += rb.velocity * Time.deltaTime;
+				if (rb != null) go.transform.position += rb.velocity * Time.deltaTime;
 			}
 			var cols = live.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
 			var now = new HashSet<Tuple<Collider, Collider>>();
@@ -413,9 +410,7 @@ namespace UnityEngine
 	{
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static int frameCount { get; internal set; }
 		public static float timeScale = 1f;
 	}
 
@@ -452,7 +447,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
 		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
 		public static void LogException(Exception e)
 		{
 			Engine.Exceptions.Add(e);

@@ -150,9 +150,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static string GetString(string key, string defaultValue = "") { object v; return values.TryGetValue(key, out v) ? (string)v : defaultValue; }
 		public static void SetString(string key, string value) { values[key] = value; }
-		public static int GetInt(string key, int defaultValue = 0) { object v; return values.TryGetValue(key, out v) ? (int)v : defaultValue; }
-		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void Save() { }
 		internal static void Clear() { values.Clear(); }
 	}
 
