@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -47,7 +48,10 @@ public class GameWorldTests
 	{
 		Play.ToGame();
 		Assert.True(Obj("Fuel").activeInHierarchy);
-		string empty = Play.Do("drive 100", "wait 34", "screen");
+		Func<int> refuelBanners = () => AdMob_Manager.Calls.Count(c => c == "LoadPositionedBanner(True)");
+		int banners = refuelBanners();
+		string empty = Play.Do("drive 100", "wait 34", "screen", "wait 2");
+		Assert.Equal(banners + 1, refuelBanners());
 		Assert.Contains("fuel 0.0/30", empty);
 		Assert.Contains("RefuelFilling: Out of fuel. Filling up...", empty);
 		Assert.Contains("RefuelMaxSpeed: Max Speed : 100km/h", empty);
@@ -57,6 +61,8 @@ public class GameWorldTests
 		string full = Play.Do("wait 9", "click RefuelGo", "drive 50", "wait 1", "screen");
 		Assert.Contains("car: 50 km/h, fuel 29.", full);
 		Assert.DoesNotContain("Refuel", full);
+		Play.Do("drive 100", "wait 34");
+		Assert.Equal(banners + 2, refuelBanners());
 
 		Play.Boot();
 		Play.Data.IsUnlimitedFuel = true;
