@@ -137,11 +137,6 @@ public static class GameScene
 		return Enumerable.Range(0, count).Select(i => P(x + dx * (i == 0 ? 0 : first + step * (i - 1)), z)).ToArray();
 	}
 
-	static void Fields(object target, params object[] fields)
-	{
-		for (int i = 0; i < fields.Length; i += 2) Kit.Set(target, (string)fields[i], fields[i + 1]);
-	}
-
 	// The map: the left side of the city is x < 0, the right x > 0, each about 1000 by 700 units.
 	static void Build()
 	{
@@ -236,14 +231,14 @@ public static class GameScene
 		var fuel = Kit.Panel("Fuel", dashView.transform);
 		Kit.Add<CarDashboardView>(dashView, "_fuelContainer", fuel, "_carSpeedTextView", Kit.Text("Speed", dashView.transform, "0km/h"),
 			"_carFuelStatusImage", Kit.Image("FuelGauge", fuel.transform));
-		Fields(dashboard, "_carDashboard", dashView.GetComponent<CarDashboardView>());
+		Kit.Fields(dashboard, "_carDashboard", dashView.GetComponent<CarDashboardView>());
 
 		var mapView = Kit.Panel("MiniMapView", hud);
 		var miniMap = mapView.AddComponent<MiniMapController>();
 		var largeMap = Kit.RawImage("LargeMap", mapView.transform);
 		largeMap.enabled = false;
 		Kit.Button("MiniMap", mapView.transform, miniMap.TouchedOnMap);
-		Fields(miniMap, "_camera", mapCamera, "_largeMap", largeMap, "_smallRenderTexture", new RenderTexture(350, 350, 24),
+		Kit.Fields(miniMap, "_camera", mapCamera, "_largeMap", largeMap, "_smallRenderTexture", new RenderTexture(350, 350, 24),
 			"_largeRenderTexture", new RenderTexture(750, 750, 24), "_cameraTransform", mapCamera.transform, "_locationArrow", mapArrow,
 			"_map", Kit.RawImage("MapImage", mapView.transform), "_mapButton", Kit.Button("Map", hud, miniMap.ShowMapFromMission, "Map", false),
 			"_largeMapMesh", largeMapMesh);
@@ -255,7 +250,7 @@ public static class GameScene
 		Kit.Add<RankView>(rankView, "_panel", rankList, "_currentRankImage", Kit.Image("RankImage", rankView.transform),
 			"_selectedImages", Enumerable.Range(0, 24).Select(i => Kit.Image("Rank" + i + "Selected", rankList.transform)).ToArray(),
 			"_nextRankMoney", Kit.Text("NextRankPoints", rankList.transform));
-		Fields(rank, "_rankView", rankView.GetComponent<RankView>(), "_rankSprites", LobbyScenes.RankSprites);
+		Kit.Fields(rank, "_rankView", rankView.GetComponent<RankView>(), "_rankSprites", LobbyScenes.RankSprites);
 
 		var md = Kit.Panel("MissionDashboard", hud, false).transform;
 		var small = Kit.Panel("SmallPanel", md, false);
@@ -315,11 +310,11 @@ public static class GameScene
 			"_nextRankImage", Kit.Image("NextRank", winRank.transform), "_failedRankImage", Kit.Image("FailedRank", failedPanel.transform),
 			"_failedContinueButton", Kit.Button("Continue", failedPanel.transform, mc.FinishMission, "Continue"), "_ias", ias);
 
-		Fields(player, "_playerStartPositions", starts, "_playerLookPosition", look, "_sirenButton", siren, "_carNames", LobbyScenes.CarNames);
-		Fields(mc, "_missionAlertView", alertView, "_missionDashboardView", md.GetComponent<MissionDashboardView>(), "_missionLoadingView", loadingView,
+		Kit.Fields(player, "_playerStartPositions", starts, "_playerLookPosition", look, "_sirenButton", siren, "_carNames", LobbyScenes.CarNames);
+		Kit.Fields(mc, "_missionAlertView", alertView, "_missionDashboardView", md.GetComponent<MissionDashboardView>(), "_missionLoadingView", loadingView,
 			"_missionCompletedView", completedView, "_accidentMissionsManager", accidents, "_escortMissionsManager", escorts,
 			"_checkpointsMissionManager", checkpoints, "_mainUI", main, "_missions", Missions);
-		Fields(gc, "_trafficController", traffic, "_populationController", population, "_playerController", player, "_aiController", ai,
+		Kit.Fields(gc, "_trafficController", traffic, "_populationController", population, "_playerController", player, "_aiController", ai,
 			"_miniMapController", miniMap, "_missionController", mc, "_fireController", fire, "_carDashboardController", dashboard,
 			"_soundsController", sounds, "_rankController", rank, "_bonusController", bonus, "_rccCamera", rccCamera,
 			"_rccMobileButtonsController", mobile, "_pauseView", pauseView, "_refuelView", refuelView, "_camera", camera,
