@@ -36,7 +36,7 @@ public partial class CarDashboardController : MonoBehaviour
 
     public void UseFuelConsumption()
     {
-        _car.useFuelConsumption = true;
+        _car.useFuelConsumption = !Singleton<Game>.Instance.PlayerData.IsUnlimitedFuel;
         _fuelConsumptionStopped = false;
     }
 
@@ -65,13 +65,13 @@ public partial class CarDashboardController : MonoBehaviour
         if (_car == null)
             return;
 
-        // Fuel is not consumed below speed 2. The stopped flag keeps consumption off after
-        // StopFuelConsumption, even when moving.
+        // Fuel is not consumed below speed 2, nor with unlimited fuel. The stopped flag keeps
+        // consumption off after StopFuelConsumption, even when moving.
         if (_car.useFuelConsumption && (_car.speed < 2f))
         {
             _car.useFuelConsumption = false;
         }
-        else if (!_car.useFuelConsumption && _car.speed >= 2f && !_fuelConsumptionStopped)
+        else if (!_car.useFuelConsumption && _car.speed >= 2f && !_fuelConsumptionStopped && !Singleton<Game>.Instance.PlayerData.IsUnlimitedFuel)
         {
             _car.useFuelConsumption = true;
         }

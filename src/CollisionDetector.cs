@@ -18,10 +18,11 @@ public class CollisionDetector : MonoBehaviour
 	private Action _onFallInWater;
 
 	/// <summary>
-	/// True from entering contact with a robber until the contact ends. Update fires the robber
-	/// callback on every frame in between.
+	/// True from entering contact with a robber until the contact ends or the robber is gone.
+	/// Update fires the robber callback on every frame in between.
 	/// </summary>
 	private bool _isCollisionWitRobber;
+	private GameObject _robber;
 	private float _enteringInWaterTime;
 	private float _maxTimeInWater = 5f;
 	#region Observe
@@ -45,6 +46,7 @@ public class CollisionDetector : MonoBehaviour
 		if(other.gameObject.CompareTag(ROBBER_TAG))
 		{
 			_isCollisionWitRobber = true;
+			_robber = other.gameObject;
 		}
 		if(other.gameObject.CompareTag(ESCORT_VEHICLE_TAG))
 		{
@@ -92,6 +94,8 @@ public class CollisionDetector : MonoBehaviour
 
 	private void Update()
 	{
+		// A destroyed robber sends no OnCollisionExit, so its contact ends with it.
+		if(_robber == null) { _isCollisionWitRobber = false; }
 		if(_isCollisionWitRobber)
 		{
 			// Runs once per frame while touching a robber and needs

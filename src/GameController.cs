@@ -528,9 +528,9 @@ public class GameController : Singleton<GameController> {
 
     private IEnumerator showNewCarPopup()
     {
-        // Held until no mission, refuel or mission screen is active, so the offer doesn't
-        // interrupt play.
-        while (_isInMission || _isFuelEmpty || _missionController.HasActiveMissionScreen)
+        // Held until no mission, refuel, mission screen or other popup is active, so the offer
+        // doesn't interrupt play.
+        while (_isInMission || _isFuelEmpty || _missionController.HasActiveMissionScreen || Singleton<PopupsManager>.Instance.HasActivePopup)
         {
             yield return null;
         }
@@ -542,7 +542,7 @@ public class GameController : Singleton<GameController> {
 
     private IEnumerator showGoToGaragePopup()
     {
-        while (_isInMission || _isFuelEmpty || _missionController.HasActiveMissionScreen)
+        while (_isInMission || _isFuelEmpty || _missionController.HasActiveMissionScreen || Singleton<PopupsManager>.Instance.HasActivePopup)
         {
             yield return null;
         }

@@ -491,7 +491,8 @@ public class MissionController : MonoBehaviour
             }
             _isTargetNearProcessed = true;
         }
-		if (!_isMissionWin)
+		// After a win or a loss the checks stop until FinishMission hides the result screen.
+		if (!_isMissionWin && !_missionCompletedView.IsVisible)
         {
             if (_currentMission.IsSpeedTraining && RCC_SceneManager.Instance.activePlayerVehicle.speed >= _currentMission.winTarget)
             {

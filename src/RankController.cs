@@ -58,11 +58,12 @@ public class RankController : MonoBehaviour
 	public void AddPoints(int points)
 	{
 		// The gap is read before the points are added, and only this award is compared with it, so
-		// one call raises at most one rank. At rank 0 with 1500 XP the gap is 500.
+		// one call raises at most one rank, and never past the highest. At rank 0 with 1500 XP the
+		// gap is 500.
 		var nextRankPoints = Singleton<Game>.Instance.GetNextRankPoints();
 
 		Singleton<Game>.Instance.PlayerData.ExperiencePoints += points;
-		if(points >= nextRankPoints)
+		if(points >= nextRankPoints && !Singleton<Game>.Instance.IsHighestRank)
 		{
 			++Singleton<Game>.Instance.PlayerData.Rank;
 

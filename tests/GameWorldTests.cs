@@ -66,8 +66,10 @@ public class GameWorldTests
 
 		Play.Boot();
 		Play.Data.IsUnlimitedFuel = true;
-		Play.Do("click Play", "click Select", "wait 6", "drive 100", "wait 1");
+		// Past a full tank's range, and past the timed-out offer's mission end.
+		Play.Do("click Play", "click Select", "wait 6", "drive 100", "wait 60");
 		Assert.False(Obj("Fuel").activeInHierarchy);
+		Assert.Equal(Host.Car.fuelTankCapacity, Host.Car.fuelTank);
 	}
 
 	[Fact]
@@ -100,6 +102,20 @@ public class GameWorldTests
 		string garage = Play.Do("click DialogSecond", "wait 6", "screen");
 		Assert.Equal("MenuAndGarage", SceneManager.GetActiveScene().name);
 		Assert.Contains("[Select] SELECT", garage);
+	}
+
+	[Fact]
+	public void HeldDialogsDueTogetherOpenOneAfterTheOther()
+	{
+		ToOffer(2);
+		// Ten minutes of play, then a win that affords a new car: both dialogs wait for the result screen.
+		Kit.Set(GameController.Instance, "_startTimeSeconds", Time.time - 600);
+		Play.Do("click Accept", "click Go", "goto CarAccident", "click Continue");
+		string first = Play.Do("screen");
+		Assert.Contains("DialogText: You have enough money to buy new car", first);
+		Assert.Single(Engine.LiveObjects<DialogPopupView>());
+		Assert.Contains("DialogText: You haven't been in garage for a while. Do you want to go?", Play.Do("click DialogFirst", "screen"));
+		Assert.DoesNotContain("DialogText", Play.Do("click DialogFirst", "screen"));
 	}
 
 	[Fact]
@@ -284,7 +300,7 @@ public class GameWorldTests
 	[Fact]
 	public void RanksRiseEvery2000PointsOneAtATimeUpToTheTop()
 	{
-		Play.ToGame();
+		ToOffer(2);
 		var ranks = GameController.Instance.RankController;
 		ranks.AddPoints(1999);
 		Assert.Equal(0, Play.Data.Rank);
@@ -303,5 +319,8 @@ public class GameWorldTests
 		ranks.AddPoints(1500);
 		Assert.Equal(23, Play.Data.Rank);
 		Assert.Contains("NextRankPoints: 500", Play.Do("click Ranks", "screen"));
+		Assert.Contains("MISSION COMPLETE", Play.Do("click CloseRanks", "click Accept", "click Go", "goto CarAccident", "screen"));
+		Assert.Equal(23, Play.Data.Rank);
+		Assert.Equal(1, Play.Data.MissionsCompleted);
 	}
 }

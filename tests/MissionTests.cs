@@ -115,6 +115,13 @@ public class MissionTests
 		Assert.Contains("MissionName: Robbery Pursuit", won);
 		Assert.False(GameController.Instance.AiController.CurrentCarController.engineRunning);
 		Assert.Equal(1500, Play.Data.Money);
+
+		// The robber is removed while touching the car; its contact must not count in the next mission.
+		Queue()[1] = GameScene.DefaultMissions()[3];
+		Play.Do("click Continue", "click DialogFirst");
+		Until("AlertMission");
+		Assert.DoesNotContain("MISSION", Play.Do("click Accept", "click Go", "wait 20", "screen"));
+		Assert.True(Controller.IsInMission);
 	}
 
 	[Fact]
@@ -134,6 +141,7 @@ public class MissionTests
 		string lost = Play.Do("click Accept", "click Go", "wait 8", "screen");
 		Assert.Contains("MissionFailed: MISSION FAILED", lost);
 		Assert.Contains("FailedInfo: You fell too far behind the escorted vehicle.", lost);
+		Assert.Single(GoogleAnalytics.Events, e => e.action == "Mission Lose");
 	}
 
 	[Fact]
