@@ -237,10 +237,12 @@ public static class GameScene
 		var miniMap = mapView.AddComponent<MiniMapController>();
 		var largeMap = Kit.RawImage("LargeMap", mapView.transform);
 		largeMap.enabled = false;
+		var mapImage = Kit.RawImage("MapImage", mapView.transform);
+		mapImage.rectTransform.sizeDelta = new Vector2(350, 350);
 		Kit.Button("MiniMap", mapView.transform, miniMap.TouchedOnMap);
 		Kit.Fields(miniMap, "_camera", mapCamera, "_largeMap", largeMap, "_smallRenderTexture", new RenderTexture(350, 350, 24),
 			"_largeRenderTexture", new RenderTexture(750, 750, 24), "_cameraTransform", mapCamera.transform, "_locationArrow", mapArrow,
-			"_map", Kit.RawImage("MapImage", mapView.transform), "_mapButton", Kit.Button("Map", hud, miniMap.ShowMapFromMission, "Map", false),
+			"_map", mapImage, "_mapButton", Kit.Button("Map", hud, miniMap.ShowMapFromMission, "Map", false),
 			"_largeMapMesh", largeMapMesh);
 
 		var rankView = Kit.Panel("RankBadge", hud);

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using TMPro;
 using UnityEngine;
@@ -150,7 +151,7 @@ public static class Host
 		return text.ToString();
 	}
 
-	// Every active text, button and toggle, then the car.
+	// Every active text, button and toggle, then the images, the car and the world.
 	public static string Screen()
 	{
 		var text = new StringBuilder("--- screen ---\n");
@@ -159,12 +160,38 @@ public static class Host
 		foreach (var b in Engine.LiveObjects<Button>().Where(b => Shown(b)))
 		{
 			var label = b.GetComponentInChildren<TextMeshProUGUI>();
-			text.AppendLine("[" + b.name + "]" + (label != null && label.text != "" ? " " + label.text : "") + (b.interactable ? "" : " (disabled)"));
+			text.AppendLine("[" + b.name + "]" + (label != null && label.text != "" ? " " + label.text : "") + (b.interactable ? "" : " (disabled)") + (b.image ? Colour(b.image.color) : ""));
 		}
 		foreach (var t in Engine.LiveObjects<Toggle>().Where(t => Shown(t)))
 			text.AppendLine("(" + (t.isOn ? "x" : " ") + ") " + t.name);
+		// Images as {Name}: a button's own background is left to its button line.
+		foreach (var i in Engine.LiveObjects<Image>().Where(i => Shown(i) && i.GetComponent<Button>() == null))
+			text.AppendLine("{" + i.name + "}" + (i.sprite ? " " + i.sprite.name : "") + (i.fillAmount < 1 ? string.Format(CultureInfo.InvariantCulture, " fill {0:0.00}", i.fillAmount) : "") + Colour(i.color));
+		foreach (var r in Engine.LiveObjects<RawImage>().Where(r => Shown(r)))
+			text.AppendLine("{" + r.name + "} " + r.rectTransform.sizeDelta.x + "x" + r.rectTransform.sizeDelta.y + Colour(r.color));
 		if (Car && Car.gameObject.activeInHierarchy)
 			text.AppendLine(string.Format(CultureInfo.InvariantCulture, "car: {0:0} km/h, fuel {1:0.0}/{2:0}, at {3}", Car.speed, Car.fuelTank, Car.fuelTankCapacity, Car.transform.position));
-		return text.ToString();
+		return text.Append(World()).ToString();
+	}
+
+	static string Colour(Color c)
+	{
+		Color32 c32 = c;
+		return c == Color.white ? "" : string.Format(" colour #{0:X2}{1:X2}{2:X2}{3:X2}", c32.r, c32.g, c32.b, c32.a);
+	}
+
+	// The world's line: the car's siren, the sounds playing, the traffic and the crowds shown.
+	static string World()
+	{
+		var parts = new List<string>();
+		var siren = Car ? Car.GetComponent<RCC_PoliceSiren>() : null;
+		if (siren) parts.Add("siren " + (siren.sirenMode == RCC_PoliceSiren.SirenMode.On ? "on" : "off"));
+		var sounds = Engine.LiveObjects<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip ? a.clip.name : a.name).ToList();
+		parts.Add("sounds " + (sounds.Count > 0 ? string.Join(", ", sounds) : "none"));
+		if (Car) parts.Add("traffic " + TrafficLaneManager.Instance.TotalAIVehicles);
+		var field = typeof(PopulationController).GetField("_populations", BindingFlags.Instance | BindingFlags.NonPublic);
+		var crowds = Engine.LiveObjects<PopulationController>().SelectMany(p => (Population[])field.GetValue(p)).Where(p => p.People.activeInHierarchy).Select(p => p.People.name).ToList();
+		if (Engine.LiveObjects<PopulationController>().Any()) parts.Add("crowds " + (crowds.Count > 0 ? string.Join(", ", crowds) : "none"));
+		return "world: " + string.Join("; ", parts) + "\n";
 	}
 }

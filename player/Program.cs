@@ -9,7 +9,8 @@ public static class Program
 		string dataPath = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".police-city");
 		Console.Write(Host.Boot(dataPath));
 		string line;
-		while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+		// The game's own Application.Quit (the quit prompt's YES) ends the player, as the host would.
+		while (!UnityEngine.Application.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
 			Console.Write(Host.Execute(line));
 	}
 }
