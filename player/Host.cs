@@ -190,8 +190,9 @@ public static class Host
 		parts.Add("sounds " + (sounds.Count > 0 ? string.Join(", ", sounds) : "none"));
 		if (Car) parts.Add("traffic " + TrafficLaneManager.Instance.TotalAIVehicles);
 		var field = typeof(PopulationController).GetField("_populations", BindingFlags.Instance | BindingFlags.NonPublic);
-		var crowds = Engine.LiveObjects<PopulationController>().SelectMany(p => (Population[])field.GetValue(p)).Where(p => p.People.activeInHierarchy).Select(p => p.People.name).ToList();
-		if (Engine.LiveObjects<PopulationController>().Any()) parts.Add("crowds " + (crowds.Count > 0 ? string.Join(", ", crowds) : "none"));
+		var populations = Engine.LiveObjects<PopulationController>().ToList();
+		var crowds = populations.SelectMany(p => (Population[])field.GetValue(p)).Where(p => p.People.activeInHierarchy).Select(p => p.People.name).ToList();
+		if (populations.Count > 0) parts.Add("crowds " + (crowds.Count > 0 ? string.Join(", ", crowds) : "none"));
 		return "world: " + string.Join("; ", parts) + "\n";
 	}
 }
