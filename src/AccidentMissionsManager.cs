@@ -52,9 +52,13 @@ public class AccidentMissionsManager : MonoBehaviour {
 	Vector3 GetCarAccidentPositionRelativeToPlayer()
 	{
 		var accidentPoint = (Transform) null;
+		var farthestPoint = (Transform) null;
 		var playerPoint = Singleton<GameController>.Instance.PlayerController.CarTransform;
 		var distance = 0f;
-		while (distance < 300f)
+		var tries = 0;
+		// Draws until a point of the player's side lies 300 units away; after 100 draws the
+		// farthest one drawn is taken, so a side with no such point cannot freeze the game.
+		while (distance < 300f && tries++ < 100)
 		{
 			if (Singleton<GameController>.Instance.PlayerController.IsInCityLeftSide)
 				accidentPoint = _carAccidentPoints[UnityEngine.Random.Range(0, _carPointsLeftLastIndex + 1)];
@@ -62,8 +66,10 @@ public class AccidentMissionsManager : MonoBehaviour {
 				accidentPoint = _carAccidentPoints[UnityEngine.Random.Range(_carPointsLeftLastIndex + 1, _carAccidentPoints.Length)];
 
 			distance = Vector3.Distance(accidentPoint.position, playerPoint.position);
+			if (farthestPoint == null || distance > Vector3.Distance(farthestPoint.position, playerPoint.position))
+				farthestPoint = accidentPoint;
 		}
-		return accidentPoint.position;
+		return farthestPoint.position;
 	}
 
 
@@ -85,9 +91,13 @@ public class AccidentMissionsManager : MonoBehaviour {
 	Vector3 GetPlaneAccidentPositionRelativeToPlayer()
 	{
 		var accidentPoint = (Transform) null;
+		var farthestPoint = (Transform) null;
 		var playerPoint = Singleton<GameController>.Instance.PlayerController.CarTransform;
 		var distance = 0f;
-		while (distance < 300f)
+		var tries = 0;
+		// Draws until a point of the player's side lies 300 units away; after 100 draws the
+		// farthest one drawn is taken, so a side with no such point cannot freeze the game.
+		while (distance < 300f && tries++ < 100)
 		{
 			if (Singleton<GameController>.Instance.PlayerController.IsInCityLeftSide)
 				accidentPoint = _planeAccidentPoints[UnityEngine.Random.Range(0, _planePointsLeftLastIndex + 1)];
@@ -95,8 +105,10 @@ public class AccidentMissionsManager : MonoBehaviour {
 				accidentPoint = _planeAccidentPoints[UnityEngine.Random.Range(_planePointsLeftLastIndex + 1, _planeAccidentPoints.Length)];
 
 			distance = Vector3.Distance(accidentPoint.position, playerPoint.position);
+			if (farthestPoint == null || distance > Vector3.Distance(farthestPoint.position, playerPoint.position))
+				farthestPoint = accidentPoint;
 		}
-		return accidentPoint.position;
+		return farthestPoint.position;
 	}
 		
 

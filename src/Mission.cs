@@ -26,7 +26,7 @@ public class Mission {
 		{
 			if (string.IsNullOrEmpty(cause))
 			{
-				if (causes == null)
+				if (causes == null || causes.Length == 0)
 				{
 					cause = string.Empty;
 				}
@@ -45,7 +45,7 @@ public class Mission {
 		{
 			if (string.IsNullOrEmpty(profile))
 			{
-				if (profiles == null)
+				if (profiles == null || profiles.Length == 0)
 				{
 					profile = string.Empty;
 				}

@@ -127,9 +127,9 @@ public class PlayerController : MonoBehaviour
 	public void GoToPositionAndLookAtTarget(Vector3 position, Transform target)
 	{
         position.y += 0.76f + CarController.GetComponent<Car>().OffsetInGarage;
-        Transform closestPointTransform = _playerStartPositions.OrderBy(t => (CarPosition - t.position).sqrMagnitude).First();
-        // Uses the sibling order of the nearest start point as its index, so the points must be
-        // ordered the same way among their siblings as in the array.
+        Transform closestPointTransform = _playerStartPositions.OrderBy(t => (position - t.position).sqrMagnitude).First();
+        // Uses the sibling order of the start point nearest the new position as its index, so the
+        // points must be ordered the same way among their siblings as in the array.
         IsInCityLeftSide = closestPointTransform.GetSiblingIndex() <= _pointsLeftLastIndex;
         RespawnToPosition(position, target);
     }

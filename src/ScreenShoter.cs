@@ -14,7 +14,7 @@ public class ScreenShoter : MonoBehaviour
 
     public static string ScreenShotName(int width, int height)
     {
-        return string.Format("{1}/screen_{0}x{2}_{3}.png", width, string.Empty, height, System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss"));
+        return string.Format("{1}/screen_{0}x{2}_{3}.png", width, Application.persistentDataPath, height, System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss"));
     }
 
     public void TakeHiResShot()
@@ -51,6 +51,7 @@ public class ScreenShoter : MonoBehaviour
             RenderTexture.active = null;
             Destroy(rt);
             byte[] bytes = screenShot.EncodeToPNG();
+            Destroy(screenShot);
             string filename = ScreenShotName(resWidth, resHeight);
             System.IO.File.WriteAllBytes(filename, bytes);
             Debug.Log(string.Format("Took screenshot to: {0}", filename));

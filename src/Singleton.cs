@@ -12,8 +12,8 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     private bool _dontDestroyOnLoad = true;
 
     /// <summary>
-    /// The first Awake claims Instance. With _dontDestroyOnLoad set, the object survives scene
-    /// loads.
+    /// The first Awake claims Instance; a later one destroys the existing instance and claims
+    /// Instance in its place. With _dontDestroyOnLoad set, the object survives scene loads.
     /// </summary>
     protected virtual void Awake()
     {
@@ -24,6 +24,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         else if (_instance != (this as T))
         {
             Destroy(_instance.gameObject);
+            _instance = this as T;
         }
 
         if (_dontDestroyOnLoad)
@@ -33,10 +34,14 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     }
 
     /// <summary>
-    /// Destroying any instance nulls the shared reference until another Awake assigns it.
+    /// Destroying the instance that holds the shared reference nulls it until another Awake
+    /// assigns it.
     /// </summary>
     protected virtual void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this as T)
+        {
+            _instance = null;
+        }
     }
 }

@@ -198,6 +198,9 @@ public class GameWorldTests
 		var player = GameController.Instance.PlayerController;
 		Play.Do("goto RightCity");
 		Assert.False(player.IsInCityLeftSide);
+		// A move across the city, as an escort or a checkpoint course makes, takes the side it lands on.
+		player.GoToPositionAndLookAtTarget(Obj("Start0").transform.position, Obj("CityCentre").transform);
+		Assert.True(player.IsInCityLeftSide);
 		Play.Do("goto LeftCity");
 		Assert.True(player.IsInCityLeftSide);
 	}
@@ -238,7 +241,7 @@ public class GameWorldTests
 	public void KeyKWritesAPngOfTheShotSize()
 	{
 		Play.ToGame();
-		string file = Regex.Match(Play.Do("key K"), "Took screenshot to: (/screen_2550x3300_.*\\.png)").Groups[1].Value;
+		string file = Regex.Match(Play.Do("key K"), "Took screenshot to: (" + Regex.Escape(Application.persistentDataPath) + "/screen_2550x3300_.*\\.png)").Groups[1].Value;
 		Assert.NotEmpty(file);
 		try
 		{

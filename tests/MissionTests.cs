@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -73,6 +74,14 @@ public class MissionTests
 		Assert.False(Controller.IsInMission);
 		Until("AlertMission");
 		Assert.InRange(Time.time - declined, 59.5f, 61f);
+
+		// Cause and profile lists that are empty, as Unity serializes them, still give an offer.
+		Assert.Contains("AlertMission: Robbery Pursuit", Offer(m =>
+		{
+			for (int i = 0; i < m.Length; i++) m[i] = m[0];
+			Kit.Set(m[0], "causes", new string[0]);
+			Kit.Set(m[0], "profiles", new string[0]);
+		}));
 	}
 
 	[Fact]
@@ -156,6 +165,20 @@ public class MissionTests
 			string won = Play.Do("goto " + target, "screen");
 			Assert.Contains("MissionComplete: MISSION COMPLETE", won);
 			Assert.Contains("MissionName: " + GameScene.Missions[kind].name, won);
+		}
+		// When every point of the player's side lies within 300 units, the farthest one is taken.
+		foreach (var (kind, target, spot, leftLast) in new[] { (2, "CarAccident", "CarSpot", 10), (3, "PlaneAccident", "PlaneSpot", 4) })
+		{
+			Offer(kind);
+			Play.Do("goto Start0");
+			Vector3 car = Host.Car.transform.position;
+			for (int i = 0; i <= leftLast; i++)
+				Engine.LiveObjects<Transform>().Single(t => t.name == spot + i).position = car + new Vector3(0, 0, 100 + 10 * i);
+#pragma warning disable xUnit1031 // the search runs apart, so that a freeze fails the test instead of hanging it
+			Assert.True(Task.Run(() => Play.Do("click Accept", "click Go")).Wait(TimeSpan.FromSeconds(30)), target + " search never ended");
+#pragma warning restore xUnit1031
+			Assert.Equal(car.z + 100 + 10 * leftLast, Live(target).position.z, 1);
+			Assert.Contains("MISSION COMPLETE", Play.Do("goto " + target, "screen"));
 		}
 	}
 
