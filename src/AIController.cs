@@ -59,6 +59,8 @@ public class AIController : MonoBehaviour
 
         _robberChasingTime = 0f;
         _isRobberAiProcessed = false;
+        // The reach check stays idle until both robbers are added.
+        _isRobberAi = false;
 
         if (_robberCarControllers.Count > 0)
             _robberCarControllers.Clear();

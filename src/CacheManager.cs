@@ -41,9 +41,10 @@ public class CacheManager
             return;
         }
         // false means truncate, so the file is replaced rather than appended to.
-        StreamWriter file = new StreamWriter(path, false);
-        file.WriteLine(text);
-        file.Close();
+        using (StreamWriter file = new StreamWriter(path, false))
+        {
+            file.WriteLine(text);
+        }
     }
     public static string LoadFromTextAsset(string path)
     {

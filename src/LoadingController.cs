@@ -119,10 +119,9 @@ public class LoadingController : Singleton<LoadingController> {
         {
             if (_isInitialLoad)
             {
-                // The first load starts the bar at 0.3 after the data step. Dividing by 0.6
-                // instead of 0.9 means the bar is full at 0.7 progress, for example 0.3 + 0.7/0.6
-                // gives 1 after clamping.
-                _currentLoadingView.SetLoadingProgress(Mathf.Clamp01(0.3f + (_sceneAO.progress / 0.6f)));
+                // The first load starts the bar at 0.3 after the data step and fills the other 0.7
+                // evenly up to the 0.9 ready point.
+                _currentLoadingView.SetLoadingProgress(Mathf.Clamp01(0.3f + 0.7f * (_sceneAO.progress / LOAD_READY_PERCENTAGE)));
             }
             else
             {

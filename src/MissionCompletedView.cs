@@ -60,17 +60,19 @@ public class MissionCompletedView : MonoBehaviour
     }
 
     /// <summary>
-    /// The click handler removes the given action after its first click, so each call wires the
-    /// action for one press only. The removing lambda itself is never removed, so it builds up
-    /// across calls.
+    /// The click handler removes the given action and itself after the first click, so each call
+    /// wires the action for one press only.
     /// </summary>
     public void AddFailedContinueButtonAction(UnityEngine.Events.UnityAction action)
     {
         _failedContinueButtonAction = action;
         _failedContinueButton.onClick.AddListener(action);
-        _failedContinueButton.onClick.AddListener(() => {
-            _failedContinueButton.onClick.RemoveListener(_failedContinueButtonAction);
-        });
+        UnityEngine.Events.UnityAction removeAction = null;
+        removeAction = () => {
+            _failedContinueButton.onClick.RemoveListener(action);
+            _failedContinueButton.onClick.RemoveListener(removeAction);
+        };
+        _failedContinueButton.onClick.AddListener(removeAction);
     }
 
     public void ShowMissionWinTextPanel()
