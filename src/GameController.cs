@@ -472,11 +472,11 @@ public class GameController : Singleton<GameController> {
             return;
         }
 
-        // Despite the names, this is seconds of game time, and the value below is in minutes. For
-        // example, 600 s gives 10, so the reminder fires after ten minutes of play.
-        float ms = Time.time - _startTimeSeconds;
-        float s = ms / 60;
-        if (s >= 10)
+        // Game time since the scene started; 600 s gives 10 minutes, so the reminder fires after
+        // ten minutes of play.
+        float seconds = Time.time - _startTimeSeconds;
+        float minutes = seconds / 60;
+        if (minutes >= 10)
         {
             _isGoToGarageAlerted = true;
             // Set before starting so only one reminder is ever queued.

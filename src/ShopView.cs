@@ -47,9 +47,9 @@ public class ShopView : MonoBehaviour
     {
         // GetPrefabByPack returns null for a pack of an unknown type, and Instantiate would then
         // fail.
-        ShopItem prefab = Instantiate(GetPrefabByPack(pack), _itemsContainer);
-        prefab.SetPack(pack);
-        _items.Add(prefab);
+        ShopItem shopItem = Instantiate(GetPrefabByPack(pack), _itemsContainer);
+        shopItem.SetPack(pack);
+        _items.Add(shopItem);
     }
 
     public void UpdatePrices()
