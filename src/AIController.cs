@@ -157,9 +157,7 @@ public class AIController : MonoBehaviour
     {
         // Sorting by sqrMagnitude gives the same order as distance without a square root. First()
         // throws if the container has no waypoints.
-        var transform = _aiWayPointsContainer.waypoints.OrderBy(t => (fromPosition - t.position).sqrMagnitude).First();
-
-        return transform;
+        return _aiWayPointsContainer.waypoints.OrderBy(t => (fromPosition - t.position).sqrMagnitude).First();
     }
 
     /// <summary>
@@ -187,9 +185,7 @@ public class AIController : MonoBehaviour
     {
         var nameToLoad = _robberCarNames[UnityEngine.Random.Range(0, _robberCarNames.Length)];
 
-        var robberCarPrefab = Resources.Load<RCC_CarControllerV3>($"RobberCars/{nameToLoad}");
-
-        return robberCarPrefab;
+        return Resources.Load<RCC_CarControllerV3>($"RobberCars/{nameToLoad}");
     }
 
     public void RemoveAiFromScene()

@@ -23,7 +23,6 @@ public class CacheManager
     /// </summary>
     public static T GetUser<T>()
     {
-        string name = typeof(T).FullName;
         string path = string.Format(PATH_FORMAT, Application.persistentDataPath, FILE_NAME);
         string jsonObject = LoadFromTextAsset(path);
         if (string.IsNullOrEmpty(jsonObject))

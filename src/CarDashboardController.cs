@@ -47,7 +47,7 @@ public partial class CarDashboardController : MonoBehaviour
 
     public void Setup()
     {
-        _car = (RCC_CarControllerV3)RCC_SceneManager.Instance.activePlayerVehicle;
+        _car = RCC_SceneManager.Instance.activePlayerVehicle;
 
         // Seeds the odometer so its first sample measures from the car's position at setup.
         _lastCapturedPosition = _car.transform.position;

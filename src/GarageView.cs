@@ -130,19 +130,19 @@ public class GarageView : MonoBehaviour
     public void SetAccelerationValue(float value)
     {
         _carAccelerationValueText.text = ((int)value) + "%";
-        float fillAmount = (float)value / 100;
+        float fillAmount = value / 100;
         _carAccelerationValueImage.DOFillAmount(fillAmount, _animationTime);
     }
     public void SetSpeedValue(float value)
     {
         _carSpeedValueText.text = ((int)value) + "%";
-        float fillAmount = (float)value / 100;
+        float fillAmount = value / 100;
         _carSpeedValueImage.DOFillAmount(fillAmount, _animationTime);
     }
     public void SetHandlingValue(float value)
     {
         _carHandlingValueText.text = ((int)value) + "%";
-        float fillAmount = (float)value / 100;
+        float fillAmount = value / 100;
         _carHandlingValueImage.DOFillAmount(fillAmount, _animationTime);
     }
     /// <summary>
@@ -168,7 +168,7 @@ public class GarageView : MonoBehaviour
     /// </summary>
     public void SmoothChangeMoney()
     {
-        StartCoroutine(GameUtils.SmoothChange(_money, Game.Instance.PlayerData.Money, 0.5f,
+        StartCoroutine(GameUtils.SmoothChange(_money, Game.Instance.PlayerData.Money, _animationTime,
             (float f) =>
             {
                 _moneyText.text = TextUtils.FormatValueWithCommas(f);

@@ -152,7 +152,7 @@ public class MissionDashboardView : MonoBehaviour
             int distance = GetMissionTargetDistance();
             _bigWarning.text = distance + "m";
             float maxDistance = _mission.winTarget;
-            float currentDistance = (float)distance;
+            float currentDistance = distance;
             // The distance is measured as a fraction of winTarget. With winTarget 100, it shows
             // green up to 60 m, yellow above 60 m and red above 80 m. A winTarget of zero makes
             // the fraction infinite, so the text shows red.

@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using UnityEngine;
 
 /// <summary>
@@ -49,15 +48,13 @@ public class TextUtils
     public static string TimeSpanToMmss(TimeSpan timeSpan)
     {
         // Uses the Minutes component, not TotalMinutes, so 1h 5m 3s gives "05:03".
-        StringBuilder timeText = new StringBuilder(string.Format("{0:00}:{1:00}", timeSpan.Minutes, timeSpan.Seconds));
-        return timeText.ToString();
+        return string.Format("{0:00}:{1:00}", timeSpan.Minutes, timeSpan.Seconds);
     }
 
     public static string TimeSpanToHhMmSs(TimeSpan timeSpan)
     {
         // Hours runs 0–23, so whole days are dropped.
-        StringBuilder timeText = new StringBuilder(string.Format("{0:00}:{1:00}:{2:00}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds));
-        return timeText.ToString();
+        return string.Format("{0:00}:{1:00}:{2:00}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
     }
 
     public static string FormatUSCurrency(float value)
