@@ -3,7 +3,7 @@
 /// simply stores whatever values it is given.
 /// </summary>
 [System.Serializable]
-public class AICarInputs : object
+public class AICarInputs
 {
 
     public float InputAcceleration;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [System.Serializable]
-public partial class AICarVehicleConfig : object
+public partial class AICarVehicleConfig
 {
 
     public List<Transform> WheelTransforms;

@@ -3,7 +3,7 @@ using UnityEngine.AI;
 using UnityEngine;
 
 [System.Serializable]
-public partial class AICarVehicleData : object
+public partial class AICarVehicleData
 {
     public int CurPathId;
 
